@@ -375,6 +375,15 @@ namespace SinaWb.Toool
 
         # region 注册网络验证数据
         /// <summary>
+        /// 注册服务器地址：config.ini的server，默认203.0.113.10
+        /// </summary>
+        private IPAddress RegServer()
+        {
+            string server = ReadConfig("server");
+            return IPAddress.Parse(server == "" ? "203.0.113.10" : server);
+        }
+
+        /// <summary>
         /// 向服务器发起请求，验证数据
         /// </summary>
         /// <param name="sendStr"></param>
@@ -385,7 +394,7 @@ namespace SinaWb.Toool
             try
             {
                 byte[] bytes = new byte[1024];
-                IPAddress ip = IPAddress.Parse("203.0.113.10");
+                IPAddress ip = RegServer();
                 IPEndPoint ipAndPoint = new IPEndPoint(ip, 4518);
 
                 Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -404,7 +413,7 @@ namespace SinaWb.Toool
                 socket.Shutdown(SocketShutdown.Both);
                 socket.Close();
 
-                string retStr = Encoding.UTF8.GetString(jsondate);
+                string retStr = Encoding.UTF8.GetString(jsondate, 0, recnum);
                 return retStr.Trim();
             }
             catch
@@ -664,7 +673,7 @@ namespace SinaWb.Toool
              try
              {
                  byte[] bytes = new byte[1024];
-                 IPAddress ip = IPAddress.Parse("203.0.113.10");
+                 IPAddress ip = RegServer();
                  IPEndPoint ipAndPoint = new IPEndPoint(ip, 4393);
                  Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
