@@ -198,7 +198,7 @@ namespace SinaWb.Toool
                 // again by itself.
                 SC = new SqlConnection(this.connect);
                 myCommand = new SqlCommand(sql, SC);
-                myCommand.CommandType = CommandType.TableDirect;
+                myCommand.CommandType = CommandType.Text;
 
                 cmd2 = new SqlCommand(sql, SC);
                 da = new SqlDataAdapter();
