@@ -128,8 +128,9 @@ public class LibraryTests
     public void ModelsParseFallBackAndSerialize()
     {
         SinaMStatusList list = HttpUtil.ParseJson<SinaMStatusList>(
-            "{\"statuses\":[{\"id\":3,\"text\":\"微博\",\"user\":{\"id\":7,\"screen_name\":\"s\"}}],\"total_number\":1}");
+            "{\"statuses\":[{\"id\":3,\"text\":\"微博\",\"user\":{\"id\":7,\"screen_name\":\"s\"}}],\"next_cursor\":4094811244871021,\"total_number\":1}");
         Assert.Equal("微博", list.statuses[0].text);
+        Assert.Equal(4094811244871021, list.next_cursor);
         Assert.Equal(7, list.statuses[0].user.id);
         Assert.Null(HttpUtil.ParseJson<SinaMComment>("not json"));
 

@@ -21,11 +21,11 @@ namespace Ralvevel.SinaV2API.SinaModels
         /// <summary>
         /// 最前面一条微博的id，如果没有返回0
         /// </summary>
-        public int next_cursor { get; set; }
+        public long next_cursor { get; set; }
         /// <summary>
         /// 最后一条微博的id,如果没有返回0
         /// </summary>
-        public int previous_cursor { get; set; }
+        public long previous_cursor { get; set; }
         /// <summary>
         /// 微博的总条数
         /// </summary>
