@@ -110,28 +110,23 @@ namespace SinaWb
             // If the count key is missing, the method returns and leaves lineall, PLindex and
             // Usercount unchanged. Non-numeric values make Convert.ToInt32 throw.
             GetPrivateProfileString("Getindex", "count", "", temp, temp.Capacity, configpath);
-            string count = temp.ToString();
             if (temp.Length == 0)
             {
                 return;
             }
-            int a = Convert.ToInt32(count);
-            lineall = a; //消息的总条数
+            lineall = Convert.ToInt32(temp.ToString()); //消息的总条数
             // The same buffer is reused, and each call overwrites it with the next value read.
             GetPrivateProfileString("Getindex", "index", "", temp, temp.Capacity, configpath);
-            int b = Convert.ToInt32(temp.ToString());
-            PLindex = b; //现在获取到第几条评论;
+            PLindex = Convert.ToInt32(temp.ToString()); //现在获取到第几条评论;
 
             GetPrivateProfileString("count", "count", "", temp, temp.Capacity, Userpath);
-            string address = temp.ToString();
-            Usercount = Convert.ToInt32(address);
+            Usercount = Convert.ToInt32(temp.ToString());
         }
         public static string ReadSinaConfig(string nowindex)
         {
             StringBuilder temp = new StringBuilder(255);
             GetPrivateProfileString("user", nowindex, "", temp, temp.Capacity, Userpath);
-            string address = temp.ToString();
-            return address;
+            return temp.ToString();
         }
         public static string ReadSinaPL(string nowindex)
         {
@@ -139,8 +134,7 @@ namespace SinaWb
             StringBuilder temp = new StringBuilder(255);
 
             GetPrivateProfileString("xxoo", nowindex, "", temp, temp.Capacity, configpath);
-            string address = temp.ToString();
-            return address;
+            return temp.ToString();
         }
 
         /// <summary>

@@ -36,9 +36,8 @@ namespace SinaWb.Toool
                 // The 255-character buffer includes the terminator, so values come back cut to at
                 // most 254 characters. A missing key yields the empty default, trimmed.
                 StringBuilder temp = new StringBuilder(255);
-                GetPrivateProfileString(title, item, "", temp, temp.Capacity, path + @file);
-                String RStringBuilder = temp.ToString().Trim();
-                return RStringBuilder;
+                GetPrivateProfileString(title, item, "", temp, temp.Capacity, path + file);
+                return temp.ToString().Trim();
             }
             catch
             {
@@ -51,7 +50,7 @@ namespace SinaWb.Toool
             {
                 // Callers get no signal whether the write succeeded, because managed exceptions
                 // are swallowed and the native result is discarded.
-                WritePrivateProfileString(title, item, content, path + @file);
+                WritePrivateProfileString(title, item, content, path + file);
             }
             catch
             {            

@@ -187,9 +187,7 @@ namespace SinaWb.Toool
         public DataSet searchData(string sql)
         {
             SqlConnection SC   = null;
-            SqlCommand myCommand  = null;
             DataSet ds    = null;
-            SqlCommand cmd2 = null;
             SqlDataAdapter da     = null;
             try
             {
@@ -197,10 +195,6 @@ namespace SinaWb.Toool
                 // The connection is left closed here. SqlDataAdapter.Fill opens it and closes it
                 // again by itself.
                 SC = new SqlConnection(this.connect);
-                myCommand = new SqlCommand(sql, SC);
-                myCommand.CommandType = CommandType.Text;
-
-                cmd2 = new SqlCommand(sql, SC);
                 da = new SqlDataAdapter();
                 ds = new DataSet();
 
@@ -267,8 +261,7 @@ namespace SinaWb.Toool
             // failure looks the same as a real "0".
             try
             {
-                int i = Convert.ToInt32(str);
-                return i;
+                return Convert.ToInt32(str);
             }
             catch {
                 return 0;
@@ -285,8 +278,7 @@ namespace SinaWb.Toool
             // Same fallback as string2Int: null, bad text and overflow all give 0.
             try
             {
-                Int64 i = Convert.ToInt64(str);
-                return i;
+                return Convert.ToInt64(str);
             }
             catch
             {
@@ -435,7 +427,7 @@ namespace SinaWb.Toool
             if (time == null || time == "")
                 time = "2000-10-10 12:0:0";
             DateTime d1 = DateTime.Parse(time);
-            DateTime d2 = System.Convert.ToDateTime(DateTime.Now);
+            DateTime d2 = DateTime.Now;
             // TotalHours is truncated toward zero by the cast. For example, 90 minutes gives 1,
             // and minus 90 minutes gives -1.
             return (int)(d2 - d1).TotalHours;
