@@ -47,13 +47,13 @@ public class ProgramTests
     [Fact]
     public void TimelineRoundTrips()
     {
-        jsonXX timeline = jsonXX.textTobject(
+        StatusListJson timeline = StatusListJson.textTobject(
             "{\"statuses\":[{\"id\":1,\"text\":\"微博\",\"user\":{\"id\":2,\"screen_name\":\"s\",\"location\":\"北京\"}}],\"total_number\":1,\"extra\":0}");
         Assert.Equal("北京", timeline.statuses[0].user.location);
-        jsonXX copy = jsonXX.textTobject(timeline.objectTtext());
+        StatusListJson copy = StatusListJson.textTobject(timeline.objectTtext());
         Assert.Equal("微博", copy.statuses[0].text);
         Assert.Equal(1, copy.total_number);
-        Assert.Empty(jsonXX.textTobject("nothing").statuses);
+        Assert.Empty(StatusListJson.textTobject("nothing").statuses);
     }
 
     [Fact]

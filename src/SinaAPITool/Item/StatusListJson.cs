@@ -12,15 +12,15 @@ namespace SinaAPITool.Item
     /// DataContractJsonSerializer.
     /// </summary>
     [DataContract]
-    class jsonXX
+    class StatusListJson
     {
         [DataMember]
         public List<statuses> statuses { get; set; }
         [DataMember]
         public int total_number { get; set; }
-        public jsonXX()
+        public StatusListJson()
         {
-            // This runs only for `new jsonXX()`. DataContractJsonSerializer skips constructors, so
+            // This runs only for `new StatusListJson()`. DataContractJsonSerializer skips constructors, so
             // a reply without "statuses" leaves the list null.
             this.statuses = new List<statuses>();
         }
@@ -35,7 +35,7 @@ namespace SinaAPITool.Item
             try
             {
                 MemoryStream stream = new MemoryStream();
-                DataContractJsonSerializer ds = new DataContractJsonSerializer(typeof(jsonXX));//产生json串
+                DataContractJsonSerializer ds = new DataContractJsonSerializer(typeof(StatusListJson));//产生json串
                 ds.WriteObject(stream, this);
                 byte[] dataBytes = stream.ToArray();
                 stream.Close();
@@ -53,16 +53,16 @@ namespace SinaAPITool.Item
         /// </summary>
         /// <param name="str">文本串</param>
         /// <returns>json对象</returns>
-        public static jsonXX textTobject(string str)
+        public static StatusListJson textTobject(string str)
         {
             // On any failure, including a null str, a fresh object with an empty list is returned.
             // Bad input therefore looks the same as an empty result.
-            jsonXX obj = new jsonXX();
+            StatusListJson obj = new StatusListJson();
             try
             {
                 MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(str));
                 DataContractJsonSerializer deseralizer = new DataContractJsonSerializer(obj.GetType());
-                obj = deseralizer.ReadObject(stream) as jsonXX;
+                obj = deseralizer.ReadObject(stream) as StatusListJson;
                 stream.Close();
             }
             catch
